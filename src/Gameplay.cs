@@ -458,14 +458,14 @@ public class Gameplay : MonoBehaviour
 			Debug.Log("sDataPath: " + CA_Paths.sDataPath + " does not exist");
 		}
 
-		if(System.IO.File.Exists(CA_Paths.sDataPath+"/Gallery.bin"))
+		if(System.IO.File.Exists(CA_Paths.sDataPath+"/"+GalleryDefHandler.cGalleryDefName))
 		{
-			Debug.Log("GalleryDef: " + CA_Paths.sDataPath+"/Gallery.bin exists");
+			Debug.Log("GalleryDef: " + CA_Paths.sDataPath+"/"+GalleryDefHandler.cGalleryDefName+" exists");
 			GalleryDefHandler.LoadGalleryDef();
 		}
 		else
 		{
-			Debug.Log("GalleryDef: " + CA_Paths.sDataPath+"/Gallery.bin does not exist");
+			Debug.Log("GalleryDef: " + CA_Paths.sDataPath+"/"+GalleryDefHandler.cGalleryDefName+" does not exist");
 			GalleryDefHandler.CreateDefaultGalleryDef();
 		}
 		
