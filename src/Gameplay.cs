@@ -556,14 +556,14 @@ public class Gameplay : MonoBehaviour
 	        	        
 	        // The sprite is a square of the shorter side, placed at the offset from
 	        // MakeThumbnailScaleAndOffset, so a 400x300 picture yields a 300x300 crop.
-	        int iMinPow2Size = Mathf.Min(myTexture.width, myTexture.height);
+	        int iMinSize = Mathf.Min(myTexture.width, myTexture.height);
 	        
 	        Vector2 vScale, vOffset;
 	        CA_Helper.MakeThumbnailScaleAndOffset(myTexture, out vScale, out vOffset);
 	        
 	        Vector2 vOffsetReal = new Vector2(myTexture.width*vOffset.x, myTexture.height*vOffset.y);
 	        
-		    ImageButtons[iImageButtonIndex].image.sprite = Sprite.Create(myTexture, Rect.MinMaxRect(vOffsetReal.x, vOffsetReal.y, vOffsetReal.x + iMinPow2Size, vOffsetReal.y + iMinPow2Size), new Vector2(0, 0)); 
+		    ImageButtons[iImageButtonIndex].image.sprite = Sprite.Create(myTexture, Rect.MinMaxRect(vOffsetReal.x, vOffsetReal.y, vOffsetReal.x + iMinSize, vOffsetReal.y + iMinSize), new Vector2(0, 0)); 
 		}
 		
 		CheckImageButtonTextAndCloseIcon(iImageButtonIndex);
