@@ -245,7 +245,7 @@ public class Gameplay : MonoBehaviour
 				string sImageNameTN = GetFullImageFileName(draggedImageIndex, true);
 				string sImageNameD = GetFullImageFileName(draggedImageIndex, false);
 				
-				string sImageNameTemp = GetFullImageFileNameTemp(draggedImageIndex, true);
+				string sImageNameTNTemp = GetFullImageFileNameTemp(draggedImageIndex, true);
 				string sImageNameDTemp = GetFullImageFileNameTemp(draggedImageIndex, false);
 				
 				string sImageNameTN2 = GetFullImageFileName(hoveringImageIndex, true);
@@ -259,13 +259,13 @@ public class Gameplay : MonoBehaviour
 					// keeps the hovered files from overwriting them when they take the dragged
 					// slot's names.
 					System.IO.File.Move(sImageNameD, sImageNameDTemp);
-					System.IO.File.Move(sImageNameTN, sImageNameTemp);
+					System.IO.File.Move(sImageNameTN, sImageNameTNTemp);
 					
 					System.IO.File.Move(sImageNameD2, sImageNameD);
 					System.IO.File.Move(sImageNameTN2, sImageNameTN);
 					
 					System.IO.File.Move(sImageNameDTemp, sImageNameD2);
-					System.IO.File.Move(sImageNameTemp, sImageNameTN2);
+					System.IO.File.Move(sImageNameTNTemp, sImageNameTN2);
 					
 					DestroyThumbnailImageForButton(draggedImageIndex);
 					DestroyThumbnailImageForButton(hoveringImageIndex);
