@@ -204,7 +204,7 @@ public class Gameplay : MonoBehaviour
 				Vector2 pointerPosition;
 				RectTransformUtility.ScreenPointToLocalPointInRectangle(ImagesPanel.GetComponent<RectTransform>(), eventData.position, cam, out pointerPosition);
 							
-				Vector3 localPos = (ImageButtons[iImageButtonIndex].GetComponent<RectTransform>()).localPosition;				
+				Vector3 localPos = ImageButtons[iImageButtonIndex].GetComponent<RectTransform>().localPosition;				
 				Vector2 buttonPosition = new Vector2(localPos.x, localPos.y);
 				
 				dragOffset = buttonPosition - pointerPosition;
